@@ -116,7 +116,7 @@ namespace DorroLix.ViewModels
 
         public AccountViewModel ()
         {
-            SocioInfo = Storage.User.SocioInfo;
+            SocioInfo = Storage.User.SocioInfo.Clone();
         }
 
         

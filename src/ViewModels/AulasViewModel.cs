@@ -1,8 +1,8 @@
 using DorroLix.API.Models;
 using DorroLix.Models;
-using DorroLix.Models.Academia;
+using static DorroLix.Models.Academia;
 using DorroLix.Services.API;
-using DorroLix.Services.Storage;
+using DorroLix.Services;
 using DorroLix.Views.MainPages.MinhasAulas;
 using Acr.UserDialogs;
 using Plugin.Media;
@@ -123,6 +123,7 @@ namespace DorroLix.ViewModels
             LoadInfo();
             // default picker to today
             FromMiminumDate = DateTime.Now.Date;
+            Agendamento = new Academia { Data = FromMiminumDate };
 
             AddMedia = new Command(async () =>
             {
@@ -203,6 +204,8 @@ namespace DorroLix.ViewModels
                 message.From = new MailAddress("sistema@mail.example");
                 message.Subject = $"[{CurrentLoggedClub.ClubName}] Sócio: Aula {SelectedAula.Nome} Turma {SelectedAula.Turma}";
                 message.Body = Body;
+                if (fileAnexo != null)
+                    message.Attachments.Add(new Attachment(fileAnexo.GetStream(), System.IO.Path.GetFileName(fileAnexo.Path)));
 
                 UserDialogs.Instance.ShowLoading("Enviando");
                 smtp.Send(message);
@@ -260,6 +263,12 @@ namespace DorroLix.ViewModels
                         EnableSsl = true
                     };
                     MailMessage message = new MailMessage();
+                    message.To.Add("ouvidoria@clube.example");
+                    message.From = new MailAddress("sistema@mail.example");
+                    message.Subject = $"[{CurrentLoggedClub.ClubName}] Sócio: Academia {schedule.Atividade}";
+                    message.Body = Newtonsoft.Json.JsonConvert.SerializeObject(schedule);
+                    smtp.Send(message);
+                    UserDialogs.Instance.HideLoading();
 
                     try
                     {

@@ -1,5 +1,5 @@
 using DorroLix.Services.API;
-using DorroLix.Services.Storage;
+using DorroLix.Services;
 using Acr.UserDialogs;
 using System;
 using System.Globalization;

@@ -1,7 +1,7 @@
 using DorroLix.API.Models;
 using DorroLix.Models;
 using DorroLix.Services.API;
-using DorroLix.Services.Storage;
+using DorroLix.Services;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using System;
@@ -83,7 +83,18 @@ namespace DorroLix.ViewModels
         public SocioShort SelectedSocio
         {
             get => selectedSocio;
-            set => SetProperty(ref selectedSocio, value);
+            set => SetProperty(ref selectedSocio, value, async () =>
+            {
+                try
+                {
+                    Carteirinha = await controllerCarteirinha.CarteirinhaAsync(value.Titulo);
+                }
+                catch
+                {
+                    UserDialogs.Instance.Toast("Favor reiniciar o processo!(05)");
+                    App.NoConnection();
+                }
+            });
         }
 
         public Command CloseCard => new Command(() =>
@@ -115,7 +126,6 @@ namespace DorroLix.ViewModels
                 UserDialogs.Instance.ShowLoading("Carregando");
                 ListaDeAfiliados = await controllerSocio.RelatedAsync(titulo);
                 SelectedSocio = ListaDeAfiliados[0];
-                Carteirinha = await controllerCarteirinha.CarteirinhaAsync(SelectedSocio.Titulo);
                 UserDialogs.Instance.HideLoading();
             }
             catch

@@ -1,11 +1,10 @@
-using DorroLix.Services.Storage;
+using DorroLix.Services;
 using DorroLix.Views;
 using Acr.UserDialogs;
 using System;
 using System.Net;
 using System.Net.Mail;
 using Xamarin.Forms;
-using User = DorroLix.Services.Storage.User;
 
 namespace DorroLix.ViewModels
 {

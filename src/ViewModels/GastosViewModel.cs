@@ -1,6 +1,6 @@
 using DorroLix.API.Models;
 using DorroLix.Services.API;
-using DorroLix.Services.Storage;
+using DorroLix.Services;
 using Acr.UserDialogs;
 using System;
 using System.Collections.Generic;

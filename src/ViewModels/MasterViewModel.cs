@@ -2,6 +2,7 @@ using DorroLix.API.Models;
 using DorroLix.Models;
 using DorroLix.Services;
 using DorroLix.Services.API;
+using Material = DorroLix.Services.API.Material;
 using DorroLix.ViewModels.Data;
 using DorroLix.Views;
 using FFImageLoading.Forms;
@@ -19,9 +20,6 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Acr.UserDialogs;
-using DorroLix.Views.Templates;
-using DorroLix.Views.Masters;
-using DorroLix.Views.Modals;
 
 namespace DorroLix.ViewModels
 {

@@ -3,7 +3,6 @@ using DorroLix.Models;
 using DorroLix.Services;
 using DorroLix.Services.API;
 using DorroLix.Views;
-using Plugin.Connectivity;
 using System.Net.Http;
 using Xamarin.Forms;
 using static DorroLix.API.Models.Material;

@@ -62,9 +62,7 @@ namespace DorroLix.Services.API
 
         public async Task<int> InsertAgendamentoPousada(AgendamentoPousada agendamentoPousada)
         {
-            // The template uses {1}, so clubID must be the second format argument after the posted
-            // object.
-            return await PostObjectTo<int, AgendamentoPousada>(URLBase + "{1}/InsertAgendamentoPousada",
+            return await PostObjectTo<int, AgendamentoPousada>(URLBase + "{0}/InsertAgendamentoPousada",
                 agendamentoPousada, clubID);
         }
     }

@@ -6,7 +6,6 @@ using DorroLix.Models;
 using DorroLix.ViewModels;
 using System.Collections.Generic;
 using Xamarin.Essentials;
-using Prism.Navigation;
 
 namespace DorroLix.Views.MainPages
 {

@@ -178,7 +178,7 @@ namespace DorroLix.Views.MainPages.Pousada
                 }
                 else
                 {
-                    ValorTotal = valorTotalHospedes + (NaoOcuparao * await EscolhaHospedes.pousada.GetValorPousadaPorIdadeETipo(18, " NãoSócio"));
+                    ValorTotal = valorTotalHospedes + (NaoOcuparao * await EscolhaHospedes.pousada.GetValorPousadaPorIdadeETipo(18, "NãoSócio"));
                 }
             }
             // On a Friday whose date is the check-in day, unused places are dropped from the price

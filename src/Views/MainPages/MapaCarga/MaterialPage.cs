@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace DorroLix.Views.MainPages.MapaCarga
+{
+    public class MaterialPage : ContentPage
+    {
+    }
+}

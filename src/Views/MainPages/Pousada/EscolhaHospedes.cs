@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace DorroLix.Views.MainPages.Pousada
+{
+    public class EscolhaHospedes : ContentPage
+    {
+        public static Models.Pousada pousada;
+    }
+}

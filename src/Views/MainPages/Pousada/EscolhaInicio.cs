@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace DorroLix.Views.MainPages.Pousada
+{
+    public class EscolhaInicio : ContentPage
+    {
+    }
+}

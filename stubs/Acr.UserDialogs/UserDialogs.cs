@@ -1,0 +1,40 @@
+// Stand-in for Acr.UserDialogs (not served here): dialogs print to the console, a confirm reads its answer
+// as the next line ("s"/"sim"/"y"/"yes" or the OK text means yes).
+using System;
+using System.Threading.Tasks;
+
+namespace Acr.UserDialogs
+{
+    public interface IUserDialogs
+    {
+        void ShowLoading(string title = null);
+        void HideLoading();
+        void Alert(string message, string title = null, string okText = null);
+        Task AlertAsync(string message, string title = null, string okText = null);
+        void Toast(string message);
+        Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null);
+    }
+
+    public class UserDialogs : IUserDialogs
+    {
+        public static IUserDialogs Instance { get; set; } = new UserDialogs();
+
+        public void ShowLoading(string title = null) => Console.WriteLine($"[{title ?? "Carregando"}...]");
+        public void HideLoading() { }
+        public void Alert(string message, string title = null, string okText = null) =>
+            Console.WriteLine($"alerta: {(title == null ? "" : title + ": ")}{message}");
+        public Task AlertAsync(string message, string title = null, string okText = null)
+        {
+            Alert(message, title, okText);
+            return Task.CompletedTask;
+        }
+        public void Toast(string message) => Console.WriteLine($"aviso: {message}");
+        public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null)
+        {
+            Console.WriteLine($"confirmar: {(title == null ? "" : title + ": ")}{message} [{okText ?? "OK"}/{cancelText ?? "Cancelar"}]");
+            var answer = Console.ReadLine()?.Trim().ToLowerInvariant();
+            Console.WriteLine("< " + answer);
+            return Task.FromResult(answer == "s" || answer == "sim" || answer == "y" || answer == "yes" || answer == okText?.ToLowerInvariant());
+        }
+    }
+}
