@@ -232,9 +232,7 @@ namespace DorroLix.ViewModels
                     // shows the (13) toast; only the first match by CodMaterial is removed.
                     list.RemoveAt(list.FindIndex(x => x.CodMaterial == material.CodMaterial));
                     Storage.ListaMapa = list;
-                    // The same list instance is reassigned, so SetProperty may see no change and
-                    // not refresh bindings.
-                    ListaMateriais = list;
+                    ListaMateriais = new System.Collections.Generic.List<DorroLix.API.Models.Material>(list);
                 }
             }
             catch
@@ -269,7 +267,7 @@ namespace DorroLix.ViewModels
                             {
                                 list.Add(MaterialEncontrado);
                                 Storage.ListaMapa = list;
-                                ListaMateriais = list;
+                                ListaMateriais = new System.Collections.Generic.List<DorroLix.API.Models.Material>(list);
                             }
                             else
                             {

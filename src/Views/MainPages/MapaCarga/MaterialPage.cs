@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace DorroLix.Views.MainPages.MapaCarga
-{
-    public class MaterialPage : ContentPage
-    {
-    }
-}

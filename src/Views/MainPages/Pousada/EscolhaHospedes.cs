@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-
-namespace DorroLix.Views.MainPages.Pousada
-{
-    public class EscolhaHospedes : ContentPage
-    {
-        public static Models.Pousada pousada;
-    }
-}

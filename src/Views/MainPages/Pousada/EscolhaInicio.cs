@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace DorroLix.Views.MainPages.Pousada
-{
-    public class EscolhaInicio : ContentPage
-    {
-    }
-}
