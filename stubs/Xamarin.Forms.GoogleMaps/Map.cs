@@ -39,10 +39,10 @@ namespace Xamarin.Forms.GoogleMaps
     {
         static readonly (string Address, Position Position)[] Places =
         {
+            ("Rua das Acácias, 45 - Jardim Aquarius, São José dos Campos - SP, 12246-000", new Position(-23.2210, -45.9060)),
+            ("Rua Paraná, 300 - Vila Ema, São José dos Campos - SP, 12243-000", new Position(-23.1990, -45.8950)),
             ("Avenida São João, 2200 - Jardim Colinas, São José dos Campos - SP, 12242-000", new Position(-23.2040, -45.9080)),
-            ("Rua Paraibuna, 1050 - Centro, São José dos Campos - SP, 12245-021", new Position(-23.1830, -45.8870)),
-            ("Avenida Andrômeda, 500 - Jardim Satélite, São José dos Campos - SP, 12230-000", new Position(-23.2270, -45.8900)),
-            ("Rua XV de Novembro, 100 - Centro, Taubaté - SP, 12020-000", new Position(-23.0260, -45.5560)),
+            ("Rua XV de Novembro, 100 - Centro, Jacareí - SP, 12327-000", new Position(-23.3050, -45.9660)),
         };
 
         static string[] Words(string text) =>
