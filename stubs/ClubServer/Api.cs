@@ -111,7 +111,7 @@ static class Api
             u = Clean(u);
             if (P(u.Titulo) is not { } p) return NotFound;
             if (u.Nome.Trim() == "") return Ok(false, "Informe o nome");
-            if (u.Email1 != "" && !u.Email1.Contains('@')) return Ok(false, "E-mail inválido");
+            if (new[] { u.Email1, u.Email2 }.Any(e => e != "" && !e.Contains('@'))) return Ok(false, "E-mail inválido");
             lock (L) p.Perfil = u with { Senha = p.Perfil.Senha, Cpf = u.Cpf == "" ? p.Perfil.Cpf : u.Cpf };
             return Ok(true, "Dados atualizados com sucesso");
         });

@@ -83,5 +83,7 @@ namespace DorroLix.Views.MainPages.Pousada
             else
                 Application.Current.MainPage = new EscolhaQuartos();
         }
+
+        void BtnMenu_Clicked(object sender, EventArgs e) => Application.Current.MainPage = new MainPage();
     }
 }

@@ -78,7 +78,7 @@ namespace DorroLix.Views.MainPages.Pousada
                     // This downloads the receipt PDF synchronously on the UI thread, and the whole
                     // stream is buffered in memory.
                     var clone = ConvertToStream(url);
-                    Attachment arquivoTermo = new Attachment(clone, "application/pdf");
+                    Attachment arquivoTermo = new Attachment(clone, reserva + ".pdf", "application/pdf");
                     msg.Attachments.Add(arquivoTermo);
 
                     msg.Subject = "Novo Pré Agendamento de Sócio";
