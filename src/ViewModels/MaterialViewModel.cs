@@ -46,14 +46,6 @@ namespace DorroLix.ViewModels
                     Storage.ListaMapa = new System.Collections.Generic.List<DorroLix.API.Models.Material>();
                 }
                 LoadInfo();
-
-                if (Storage.LocalMaterial != null)
-                {
-                    // Restores the last location; setting the sector first triggers UpdateLocais
-                    // so the location list matches the restored sector.
-                    SetorSelecionado = Storage.LocalMaterial.setor;
-                    LocalSelecionado = Storage.LocalMaterial;
-                }
             }
             catch
             {
@@ -152,6 +144,9 @@ namespace DorroLix.ViewModels
                 // The loading dialog is only hidden on success; the HttpRequestException path
                 // leaves it to App.NoConnection, and other exceptions escape this async void.
                 Setores = await materialController.SetoresAsync();
+                // Restores the last location once the lists are there (a picker drops a choice
+                // missing from its list); the sector first, whose UpdateLocais picks the location.
+                SetorSelecionado = Setores.Find(x => x.Cod == Storage.LocalMaterial?.setor?.Cod);
                 UserDialogs.Instance.HideLoading();
             }
             catch(HttpRequestException)
@@ -169,6 +164,7 @@ namespace DorroLix.ViewModels
 
                     UserDialogs.Instance.ShowLoading("Carregando");
                     Locais = await materialController.LocaisAsync(SetorSelecionado.Cod);
+                    LocalSelecionado = Locais.Find(x => x.Cod == Storage.LocalMaterial?.Cod);
                     UserDialogs.Instance.HideLoading();
                 }
             }
