@@ -6,13 +6,15 @@ namespace DorroLix.Views.MainPages.Account
 {
     public partial class AccountPage : ContentPage
     {
-        readonly AccountViewModel vm;
+        AccountViewModel vm;
 
         public AccountPage()
         {
             InitializeComponent();
-            BindingContext = vm = new AccountViewModel();
         }
+
+        /// <summary>Shows the stored data, new each time, so what AccountEdit saved shows on return.</summary>
+        protected override void OnAppearing() => BindingContext = vm = new AccountViewModel();
 
         void AlterarSenha_Clicked(object sender, EventArgs e) => App.MasterVM.NavigateModal(new SenhaPage(vm));
     }
