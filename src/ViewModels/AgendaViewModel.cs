@@ -61,7 +61,7 @@ namespace DorroLix.ViewModels
         public Command GoBack => new Command(async () => {
             try
             {
-                if (currentDate.AddMonths(-1) >= DateTime.Now.AddMonths(-6))
+                if (currentDate.AddMonths(-1) >= DateTime.Today.AddMonths(-6))
                 {
                     currentDate = currentDate.AddMonths(-1);
                     OnPropertyChanged("CurrentDate");

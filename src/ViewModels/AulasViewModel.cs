@@ -22,7 +22,7 @@ namespace DorroLix.ViewModels
     {
         AulasAPI controller;
         /// <summary>Picture anexo</summary>
-        public static MediaFile fileAnexo;
+        public MediaFile fileAnexo;
         /// <summary>For sending mail fields</summary>
         public Command AddMedia { get; set; }
         /// <summary>For sending mail fields</summary>

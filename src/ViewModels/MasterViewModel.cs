@@ -50,10 +50,13 @@ namespace DorroLix.ViewModels
             {
                 return new DelegateCommand<Grouping<SelectCategoryViewModel, NavigationMenuItem>>((g) =>
                 {
-                    // Every group is emptied first, so at most one category shows its items after
-                    // a tap; a null group just collapses all.
+                    // Every group is emptied and every other header unselected first, so at most one
+                    // category shows its items after a tap; a null group just collapses all.
                     foreach (var s in Categories)
+                    {
                         s.Clear();
+                        if (s != g) s.Key.Selected = false;
+                    }
 
                     if (g == null)
                         return;

@@ -224,9 +224,9 @@ namespace DorroLix.ViewModels
                 if (result)
                 {
                     var list = Storage.ListaMapa;
-                    // FindIndex returns -1 when the code is absent, which makes RemoveAt throw and
-                    // shows the (13) toast; only the first match by CodMaterial is removed.
-                    list.RemoveAt(list.FindIndex(x => x.CodMaterial == material.CodMaterial));
+                    // FindIndex returns -1 when the entry is absent, which makes RemoveAt throw and
+                    // shows the (13) toast; the entry is the pair CodMaterial and CodEntrada, as in AddMaterial.
+                    list.RemoveAt(list.FindIndex(x => x.CodMaterial == material.CodMaterial && x.CodEntrada == material.CodEntrada));
                     Storage.ListaMapa = list;
                     ListaMateriais = new System.Collections.Generic.List<DorroLix.API.Models.Material>(list);
                 }
