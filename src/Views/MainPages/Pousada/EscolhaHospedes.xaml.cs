@@ -51,7 +51,7 @@ namespace DorroLix.Views.MainPages.Pousada
                 return;
             try
             {
-                hospede.Valor = await api.GetValorPousadaPorIdadeETipoAsync(hospede.Idade, hospede.Tipo);
+                hospede.Valor = await pousada.GetValorPousadaPorIdadeETipo(hospede.Idade, hospede.Tipo);
             }
             catch (HttpRequestException)
             {
