@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -26,8 +25,6 @@ namespace DorroLix.Tests
         [Fact]
         public void TheClassMailCarriesSubjectBodyCopiesAndPhotoOnlyWithPermission()
         {
-            var granted = typeof(Plugin.Permissions.CrossPermissions).GetField("granted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Plugin.Permissions.CrossPermissions.Current);
-            granted.GetType().GetMethod("Clear").Invoke(granted, null);
             var foto = Path.Combine(Directory.CreateTempSubdirectory().FullName, "foto.jpg");
             File.WriteAllText(foto, "foto");
             Login("1001", "1234");

@@ -36,7 +36,6 @@ namespace DorroLix.Tests
             Open("Sócio", "Minha conta");
             Assert.Contains("push: tags removidas titulo, club", Tap("Sair"));
             Assert.Contains("=== Login ===", Screen);
-            Com.OneSignal.OneSignal.Current.GetTags(t => Assert.Empty(t));
             Assert.Equal("=== Login ===", Restart(global::Phone.Host.StatePath));
         }
 

@@ -1,23 +1,13 @@
 // Stand-in for Acr.UserDialogs (not served here): dialogs print to the console, a confirm reads its answer
-// as the next line ("s"/"sim"/"y"/"yes" or the OK text means yes).
+// as the next line ("s"/"sim" or the OK text means yes).
 using System;
 using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
 {
-    public interface IUserDialogs
+    public class UserDialogs
     {
-        void ShowLoading(string title = null);
-        void HideLoading();
-        void Alert(string message, string title = null, string okText = null);
-        Task AlertAsync(string message, string title = null, string okText = null);
-        void Toast(string message);
-        Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null);
-    }
-
-    public class UserDialogs : IUserDialogs
-    {
-        public static IUserDialogs Instance { get; set; } = new UserDialogs();
+        public static UserDialogs Instance { get; } = new UserDialogs();
 
         public void ShowLoading(string title = null) => Console.WriteLine($"[{title ?? "Carregando"}...]");
         public void HideLoading() { }
@@ -34,7 +24,7 @@ namespace Acr.UserDialogs
             Console.WriteLine($"confirmar: {(title == null ? "" : title + ": ")}{message} [{okText ?? "OK"}/{cancelText ?? "Cancelar"}]");
             var answer = Console.ReadLine()?.Trim().ToLowerInvariant();
             Console.WriteLine("< " + answer);
-            return Task.FromResult(answer == "s" || answer == "sim" || answer == "y" || answer == "yes" || answer == okText?.ToLowerInvariant());
+            return Task.FromResult(answer == "s" || answer == "sim" || answer == okText?.ToLowerInvariant());
         }
     }
 }

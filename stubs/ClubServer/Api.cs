@@ -105,7 +105,6 @@ static class Api
         api.MapGet("club/agenda/{mm}/{yyyy}", (int mm, int yyyy) => Or404(D.Agenda.GetValueOrDefault($"{mm:00}/{yyyy}")));
 
         api.MapGet("socio/{club}/relatedTo/{titulo}", (string titulo) => P(titulo) is { } p ? Results.Json(Family(Holder(p)).Select(Short)) : NotFound);
-        api.MapGet("socio/{club}/responsavel/{titulo}", (string titulo) => P(titulo) is { } p ? Results.Json(Short(Holder(p))) : NotFound);
         api.MapPost("socio/{club}/update", (Usuario u) =>
         {
             u = Clean(u);

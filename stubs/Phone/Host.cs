@@ -51,7 +51,6 @@ public static partial class Host
         DependencyService.RegisterSingleton<ISystemResourcesProvider>(s);
         DependencyService.RegisterSingleton<IDeserializer>(s);
         StatePath = Environment.GetEnvironmentVariable("PHONE_STATE") ?? Path.Combine(AppContext.BaseDirectory, "phone-properties.json");
-        CertPath = Environment.GetEnvironmentVariable("STUB_CERT");
         for (var d = new DirectoryInfo(AppContext.BaseDirectory); CertPath == null && d != null; d = d.Parent)
             if (Directory.Exists(Path.Combine(d.FullName, "stubs"))) CertPath = Path.Combine(d.FullName, "stubs", "ClubServer", "stub-cert.cer");
         ServicePointManager.ServerCertificateValidationCallback = (_, cert, _, errors) => errors == System.Net.Security.SslPolicyErrors.None

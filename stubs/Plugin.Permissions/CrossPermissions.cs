@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Permissions (not served here): the phone's permission prompt reads its answer as the
-// next line; a permission once granted stays granted for the run.
+// next line, each time it is asked.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -16,10 +16,8 @@ namespace Plugin.Permissions
     public class CrossPermissions
     {
         public static CrossPermissions Current { get; } = new CrossPermissions();
-        readonly HashSet<Permission> granted = new HashSet<Permission>();
 
-        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) =>
-            Task.FromResult(granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Unknown);
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(PermissionStatus.Unknown);
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
@@ -29,8 +27,7 @@ namespace Plugin.Permissions
                 Console.WriteLine($"permissão: permitir {p}? [s/n]");
                 var answer = Console.ReadLine()?.Trim().ToLowerInvariant();
                 Console.WriteLine("< " + answer);
-                if (answer == "s" || answer == "sim") granted.Add(p);
-                result[p] = granted.Contains(p) ? PermissionStatus.Granted : PermissionStatus.Denied;
+                result[p] = answer == "s" || answer == "sim" ? PermissionStatus.Granted : PermissionStatus.Denied;
             }
             return Task.FromResult(result);
         }
