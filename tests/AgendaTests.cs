@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using DorroLix.ViewModels;
 using Xunit;
 using static DorroLix.Tests.Phone;
@@ -8,8 +7,6 @@ namespace DorroLix.Tests
 {
     public class AgendaTests
     {
-        static string M(int months, string format = "MMyyyy") => DateTime.Now.AddMonths(months).ToString(format, new CultureInfo("pt-BR"));
-
         static void OpenAgenda()
         {
             AgendaViewModel.currentDate = DateTime.Now;

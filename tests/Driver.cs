@@ -1,5 +1,6 @@
 // Drives the app on the phone stand-in as a person does, against the ClubServer stand-in (bash stubs/start).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -41,6 +42,9 @@ namespace DorroLix.Tests
                 Screen = global::Phone.Host.Run(c);
             return console + Screen;
         }
+
+        /// <summary>The month that many months from now, written in pt-BR.</summary>
+        public static string M(int months, string format = "MMyyyy") => DateTime.Now.AddMonths(months).ToString(format, new CultureInfo("pt-BR"));
 
         /// <summary>The number of the first thing on screen whose line contains the text.</summary>
         public static int N(string text) =>

@@ -7,9 +7,10 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.RegularExpressions;
 
 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-var dir = Environment.GetEnvironmentVariable("CLUB_DATA_DIR") ?? FindDir();
+var dir = FindDir();
 var cert = LoadCert(dir);
 void Json(JsonSerializerOptions o)
 {
@@ -20,7 +21,16 @@ void Json(JsonSerializerOptions o)
 }
 var jo = new JsonSerializerOptions();
 Json(jo);
-Api.D = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(dir, "data.json")), jo)!;
+// data.json is written around its reference month 12/2026: each date ("yyyy-MM-dd", an agenda's "MM/yyyy") moves
+// by whole months so that the reference month falls on the current month.
+var reference = new DateTime(2026, 12, 1);
+var months = (DateTime.Today.Year - reference.Year) * 12 + DateTime.Today.Month - reference.Month;
+var data = Regex.Replace(File.ReadAllText(Path.Combine(dir, "data.json")), @"\b(\d{4}-\d\d-\d\d|\d\d/\d{4}\b)", m =>
+{
+    var f = m.Value.Contains('/') ? "MM/yyyy" : "yyyy-MM-dd";
+    return DateTime.ParseExact(m.Value, f, null).AddMonths(months).ToString(f);
+});
+Api.D = JsonSerializer.Deserialize<Data>(data, jo)!;
 Mail.Dir = Path.Combine(dir, "mail");
 
 var b = WebApplication.CreateBuilder(args);
