@@ -55,27 +55,19 @@ namespace DorroLix.Tests
             Assert.Contains("=== Pousada - Datas ===", Tap("Continuar Pré"));
         }
 
-        [Fact] // a member still under his limit books Quarto Triplo (1 of them) for a free night; else the limit refuses
+        [Fact] // Maria books Quarto Triplo (1 of them) for one night; the stand-in starts afresh on each run
         public void ConfirmedBookingIsStoredMailedAndTakesTheRoom()
         {
-            var d = DateTime.Today.AddDays(400 + DateTime.Now.Ticks % 300);
-            while (Livre(2, d) != "true") d = d.AddDays(1);
-            var m = new[] { ("2002", "abcd", "Maria Souza"), ("1001", "1234", "João da Silva") }
-                .FirstOrDefault(m => (string)Get($"pousada/1/SocioPodeAlugar?data={d:dd/MM/yyyy}&entrada=True&limite=1&titulo={m.Item1}&idRemarcacao=") == "true");
-            if (m.Item1 == null)
-            {
-                Hospedes("2002", "abcd", "Maria Souza");
-                Assert.Contains("Não é possível fazer um pré agendamento nessas datas", Datas("Quarto Triplo", d, 1));
-                return;
-            }
-            Hospedes(m.Item1, m.Item2, m.Item3);
+            var d = DateTime.Today.AddDays(60);
+            Assert.Equal("true", Livre(2, d));
+            Hospedes("2002", "abcd", "Maria Souza");
             Assert.Contains("=== Revisar e Confirmar ===", Datas("Quarto Triplo", d, 1));
             var url = Regex.Match(Tap("Confirmar"), @"abrir: (https://www1\.reservas\.example/\S+/(\d+)\.pdf)").Groups;
             var pdf = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = HttpClientHandler.DangerousAcceptAnyServerCertificateValidator })
                 .GetByteArrayAsync(url[1].Value).Result;
             var text = Encoding.Latin1.GetString(pdf);
             Assert.Contains($"Pré-agendamento nº {url[2].Value}", text);
-            Assert.Contains($"{m.Item1} - {m.Item3}", text);
+            Assert.Contains("2002 - Maria Souza", text);
             Assert.Contains($"Entrada: {d:dd/MM/yyyy}", text);
             Assert.Contains("Quarto Triplo", text);
             Assert.Contains("Valor total: R$ 210,00", text);
