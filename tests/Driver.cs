@@ -43,7 +43,6 @@ namespace DorroLix.Tests
             return console + Screen;
         }
 
-        /// <summary>The month that many months from now, written in pt-BR.</summary>
         public static string M(int months, string format = "MMyyyy") => DateTime.Now.AddMonths(months).ToString(format, new CultureInfo("pt-BR"));
 
         /// <summary>The number of the first thing on screen whose line contains the text.</summary>

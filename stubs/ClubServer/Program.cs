@@ -21,8 +21,7 @@ void Json(JsonSerializerOptions o)
 }
 var jo = new JsonSerializerOptions();
 Json(jo);
-// data.json is written around its reference month 12/2026: each date ("yyyy-MM-dd", an agenda's "MM/yyyy") moves
-// by whole months so that the reference month falls on the current month.
+// Each date of data.json moves by whole months so that its reference month falls on the current month.
 var reference = new DateTime(2026, 12, 1);
 var months = (DateTime.Today.Year - reference.Year) * 12 + DateTime.Today.Month - reference.Month;
 var data = Regex.Replace(File.ReadAllText(Path.Combine(dir, "data.json")), @"\b(\d{4}-\d\d-\d\d|\d\d/\d{4}\b)", m =>
