@@ -39,6 +39,19 @@ namespace DorroLix.Tests
         }
 
         [Fact]
+        public void TheReceberSwitchRemovesAndSendsThePushTags()
+        {
+            Login("1001", "1234");
+            Open("Sócio", "Minha conta");
+            Assert.Contains("push: tags removidas titulo, club", Tap("chave: ligada"));
+            Assert.Contains("push: tags [titulo, 1001], [club, 1]", Tap("chave: desligada"));
+            Tap("chave: ligada");
+            var restart = SessionTests.Run(global::Phone.Host.StatePath);
+            Assert.Contains("=== Início ===", restart);
+            Assert.DoesNotContain("push:", restart);
+        }
+
+        [Fact]
         public void AlterarSenhaRefusesEmptyDifferentAndTooShort()
         {
             Login("2002", "abcd");

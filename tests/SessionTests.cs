@@ -8,7 +8,9 @@ namespace DorroLix.Tests
 {
     public class SessionTests
     {
-        static string Restart(string state, string input = "")
+        static string Restart(string state, string input = "") => Regex.Match(Run(state, input), "=== (.*) ===").Value;
+
+        internal static string Run(string state, string input = "")
         {
             var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(ClubServerDir, "..", "Phone", "bin", "Debug", "net10.0", "Phone.dll")}\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
             psi.Environment["PHONE_STATE"] = state;
@@ -17,7 +19,7 @@ namespace DorroLix.Tests
             p.StandardInput.Close();
             var o = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
-            return Regex.Match(o, "=== (.*) ===").Value;
+            return o;
         }
 
         [Fact]

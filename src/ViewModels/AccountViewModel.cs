@@ -42,7 +42,7 @@ namespace DorroLix.ViewModels
             get => receber;
             set
             {
-                SetProperty(ref receber, value);
+                SetProperty(ref receber, value, () => { if (value) NotificationsViewModel.SendTags(); else NotificationsViewModel.ClearTags(); });
                 Storage.Receber = value;
             }
         }

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Com.OneSignal;
 using DorroLix.API.Models;
 using DorroLix.Services;
 using DorroLix.Services.API;
@@ -95,11 +94,7 @@ namespace DorroLix.ViewModels
                 Storage.User = new User().SetSocioInfo(result.UserInfo);
                 Storage.LoginInformation = data;
                 if (Storage.Receber != false)
-                    OneSignal.Current.SendTags(new Dictionary<string, string>
-                    {
-                        [NotificationsViewModel.TagTitulo] = result.UserInfo.Titulo,
-                        [NotificationsViewModel.TagClub] = Storage.CurrentLoggedClub.Id.ToString()
-                    });
+                    NotificationsViewModel.SendTags();
                 UserDialogs.Instance.HideLoading();
                 Application.Current.MainPage = new MainPage();
             }

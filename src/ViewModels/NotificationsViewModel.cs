@@ -1,6 +1,7 @@
 using Acr.UserDialogs;
 using Com.OneSignal;
 using DorroLix.API.Models;
+using DorroLix.Services;
 using DorroLix.Services.API;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace DorroLix.ViewModels
     /// <summary>The club's notifications, a page at a time, and the member's own, which a tap marks read.</summary>
     public class NotificationsViewModel : BaseViewModel
     {
-        internal const string TagTitulo = "titulo", TagClub = "club";
+        const string TagTitulo = "titulo", TagClub = "club";
         const int count = 10;
         int from;
         NotificationAPI controller;
@@ -79,7 +80,14 @@ namespace DorroLix.ViewModels
             }
         }
 
-        /// <summary>Removes the member's push tags, set at login.</summary>
+        /// <summary>Sends the logged member's push tags: his título and his club.</summary>
+        public static void SendTags() => OneSignal.Current.SendTags(new Dictionary<string, string>
+        {
+            [TagTitulo] = Storage.User.SocioInfo.Titulo,
+            [TagClub] = Storage.CurrentLoggedClub.Id.ToString()
+        });
+
+        /// <summary>Removes the member's push tags.</summary>
         public static void ClearTags() => OneSignal.Current.DeleteTags(new List<string> { TagTitulo, TagClub });
     }
 }
