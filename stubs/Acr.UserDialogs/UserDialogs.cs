@@ -9,8 +9,11 @@ namespace Acr.UserDialogs
     {
         public static UserDialogs Instance { get; } = new UserDialogs();
 
-        public void ShowLoading(string title = null) => Console.WriteLine($"[{title ?? "Carregando"}...]");
-        public void HideLoading() { }
+        /// <summary>The loading overlay's text while it is up (the phone shows it over the page), else null.</summary>
+        public string Loading { get; private set; }
+
+        public void ShowLoading(string title = null) => Console.WriteLine($"[{Loading = title ?? "Carregando"}...]");
+        public void HideLoading() => Loading = null;
         public void Alert(string message, string title = null, string okText = null) =>
             Console.WriteLine($"alerta: {(title == null ? "" : title + ": ")}{message}");
         public Task AlertAsync(string message, string title = null, string okText = null)

@@ -76,6 +76,12 @@ static class Api
         foreach (var p in typeof(Usuario).GetProperties()) if (p.GetValue(u) == null) p.SetValue(u, "");
         return u;
     }
+    /// <summary>A field the member has not filled goes out as null, as an absent column does.</summary>
+    static Usuario Absent(Usuario u)
+    {
+        foreach (var p in typeof(Usuario).GetProperties()) if ((string?)p.GetValue(u) == "") p.SetValue(u, null);
+        return u;
+    }
     // Rooms of that id held on night d by stored bookings (all but booking `skip`).
     static int Held(int room, DateTime d, bool entrada, int skip) => Reservas
         .Where((r, i) => i + 1 != skip && (entrada ? r.DataEntrada.Date <= d && d < r.DataSaida.Date : r.DataEntrada.Date < d && d <= r.DataSaida.Date))
@@ -88,7 +94,7 @@ static class Api
 
         api.MapGet("club", () => D.Club);
         api.MapPost("club/login", (Login b) => P(b.Titulo) is { } p && p.Perfil.Senha != "" && p.Perfil.Senha == b.Senha
-            ? new LoginResponse(true, "Bem-vindo, " + p.Perfil.Nome, p.Perfil with { Senha = "" })
+            ? new LoginResponse(true, "Bem-vindo, " + p.Perfil.Nome, Absent(p.Perfil with { Senha = "" }))
             : new LoginResponse(false, "Título ou senha inválidos", null));
         api.MapGet("club/novasenha/{titulo}", (string titulo) =>
         {

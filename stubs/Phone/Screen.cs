@@ -37,6 +37,7 @@ public static partial class Host
         if (p == null) return "(sem tela)\n";
         Line($"=== {p.Title} ===");
         if (p.IsBusy) Line("(carregando…)");
+        if (Acr.UserDialogs.UserDialogs.Instance.Loading is { } l) Line($"({l}… a tela está bloqueada)");
         Walk(p, null);
         return _o.ToString();
     }
