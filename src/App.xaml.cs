@@ -1,4 +1,6 @@
 using Acr.UserDialogs;
+using System.Collections.Generic;
+using System.Net;
 using DorroLix.ViewModels;
 using DorroLix.Views.LoginPages;
 using Xamarin.Forms;
@@ -11,6 +13,13 @@ namespace DorroLix
     {
         /// <summary>Base URL of the club's API, ending in "/"; the host may point it elsewhere.</summary>
         public static string URLBaseGeral = "https://api.clube.example/api/";
+
+        /// <summary>Passwords of the club's mail accounts by account, a setting the host gives; the app holds none.</summary>
+        public static readonly Dictionary<string, string> SenhasEmail = new Dictionary<string, string>();
+
+        /// <summary>The login of one of the club's mail accounts, its password taken from SenhasEmail.</summary>
+        public static NetworkCredential ContaEmail(string conta) =>
+            new NetworkCredential(conta, SenhasEmail.TryGetValue(conta, out var senha) ? senha : null);
 
         /// <summary>The side menu's view model, set by its constructor.</summary>
         public static MasterViewModel MasterVM { get; set; }

@@ -38,8 +38,8 @@ namespace DorroLix.ViewModels
         });
 
         public string FallBackMailToLink => $"mailto:{CurrentLoggedClub.Email}?Subject=" +
-            $"[{CurrentLoggedClub.ClubName}] Clube Exemplo Sócio: {Subject}" +
-            $"&Body={Body}";
+            Uri.EscapeDataString($"[{CurrentLoggedClub.ClubName}] Clube Exemplo Sócio: {Subject}") +
+            $"&Body={Uri.EscapeDataString(Body ?? "")}";
 
         public async void SendMail()
         {
@@ -56,8 +56,8 @@ namespace DorroLix.ViewModels
                     return;
                 }
 
-                var fromAddress = new NetworkCredential("sistema@mail.example", "SMTP_PASSWORD_PLACEHOLDER");
-                var smtp = new SmtpClient
+                var fromAddress = App.ContaEmail("sistema@mail.example");
+                using var smtp = new SmtpClient
                 {
                     Host = "smtp.mail.example",
                     Port = 587,
@@ -65,7 +65,7 @@ namespace DorroLix.ViewModels
                     Credentials = fromAddress,
                     EnableSsl = true
                 };
-                MailMessage message = new MailMessage();
+                using MailMessage message = new MailMessage();
 
                 message.CC.Add(socio.Email1);
                 message.To.Add("ouvidoria@clube.example");

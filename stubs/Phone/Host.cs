@@ -1,5 +1,6 @@
 // The phone stand-in (stands in for the phone that hosts the app): the host's set-up. Forms without a platform,
-// pt-BR, the club API address, trust in the stand-ins' certificate, a main-thread queue and waiting until settled.
+// pt-BR, the club API address, the mail accounts' passwords (contas-email.json), trust in the stand-ins'
+// certificate, a main-thread queue and waiting until settled.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -51,6 +52,8 @@ public static partial class Host
         DependencyService.RegisterSingleton<ISystemResourcesProvider>(s);
         DependencyService.RegisterSingleton<IDeserializer>(s);
         StatePath = Environment.GetEnvironmentVariable("PHONE_STATE") ?? Path.Combine(AppContext.BaseDirectory, "phone-properties.json");
+        foreach (var (conta, senha) in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "contas-email.json"))))
+            DorroLix.App.SenhasEmail[conta] = senha;
         for (var d = new DirectoryInfo(AppContext.BaseDirectory); CertPath == null && d != null; d = d.Parent)
             if (Directory.Exists(Path.Combine(d.FullName, "stubs"))) CertPath = Path.Combine(d.FullName, "stubs", "ClubServer", "stub-cert.cer");
         ServicePointManager.ServerCertificateValidationCallback = (_, cert, _, errors) => errors == System.Net.Security.SslPolicyErrors.None
