@@ -151,6 +151,7 @@ namespace DorroLix.ViewModels
             }
             catch (HttpRequestException httpEx)
             {
+                UserDialogs.Instance.HideLoading();
                 App.NoConnection();
             }
         });
@@ -169,9 +170,9 @@ namespace DorroLix.ViewModels
                     return;
                 }
 
-                var Credential = new NetworkCredential("noreply@club.example", "<SMTP_PASSWORD>");
-                var Client = new SmtpClient("smtp.club.example", 587);
-                var mail = new MailMessage();
+                var Credential = App.ContaEmail("noreply@club.example");
+                using var Client = new SmtpClient("smtp.club.example", 587);
+                using var mail = new MailMessage();
                 Client.UseDefaultCredentials = false;
                 Client.Credentials = Credential;
                 Client.EnableSsl = true;
@@ -185,62 +186,62 @@ namespace DorroLix.ViewModels
                 var mensagem = "O sócio " + Storage.User.SocioInfo.Nome + " alterou seus dados pessoais: ";
                 var usuario = Storage.User.SocioInfo;
                 var usuarioAtualizado = this.SocioInfo;
-                if (!usuario.Nome.Equals(usuarioAtualizado.Nome))
+                if (usuario.Nome != usuarioAtualizado.Nome)
                 {
                     mensagem += "Nome          : " + usuarioAtualizado.Nome + " ";
                 }
 
-                if (!usuario.Email1.Equals(usuarioAtualizado.Email1))
+                if (usuario.Email1 != usuarioAtualizado.Email1)
                 {
                     mensagem += "Email1        : " + usuarioAtualizado.Email1 + " ";
                 }
 
-                if (!usuario.Email2.Equals(usuarioAtualizado.Email2))
+                if (usuario.Email2 != usuarioAtualizado.Email2)
                 {
                     mensagem += "Email2        : " + usuarioAtualizado.Email2 + " ";
                 }
 
-                if (!usuario.Telefone1.Equals(usuarioAtualizado.Telefone1))
+                if (usuario.Telefone1 != usuarioAtualizado.Telefone1)
                 {
                     mensagem += "Telefone1     : " + usuarioAtualizado.Telefone1 + " ";
                 }
 
-                if (!usuario.Telefone2.Equals(usuarioAtualizado.Telefone2))
+                if (usuario.Telefone2 != usuarioAtualizado.Telefone2)
                 {
                     mensagem += "Telefone2     : " + usuarioAtualizado.Telefone2 + " ";
                 }
 
-                if (!usuario.Endereco.Equals(usuarioAtualizado.Endereco))
+                if (usuario.Endereco != usuarioAtualizado.Endereco)
                 {
                     mensagem += "Endereco      : " + usuarioAtualizado.Endereco + " ";
                 }
 
-                if (!usuario.Numero.Equals(usuarioAtualizado.Numero))
+                if (usuario.Numero != usuarioAtualizado.Numero)
                 {
                     mensagem += "Numero        : " + usuarioAtualizado.Numero + " ";
                 }
 
-                if (!usuario.Complemento.Equals(usuarioAtualizado.Complemento))
+                if (usuario.Complemento != usuarioAtualizado.Complemento)
                 {
                     mensagem += "Complemento   : " + usuarioAtualizado.Complemento + " ";
                 }
 
-                if (!usuario.Bairro.Equals(usuarioAtualizado.Bairro))
+                if (usuario.Bairro != usuarioAtualizado.Bairro)
                 {
                     mensagem += "Bairro        : " + usuarioAtualizado.Bairro + " ";
                 }
 
-                if (!usuario.Cep.Equals(usuarioAtualizado.Cep))
+                if (usuario.Cep != usuarioAtualizado.Cep)
                 {
                     mensagem += "Cep           : " + usuarioAtualizado.Cep + " ";
                 }
 
-                if (!usuario.Estado.Equals(usuarioAtualizado.Estado))
+                if (usuario.Estado != usuarioAtualizado.Estado)
                 {
                     mensagem += "Estado        : " + usuarioAtualizado.Estado + " ";
                 }
 
-                if (!usuario.Cidade.Equals(usuarioAtualizado.Cidade))
+                if (usuario.Cidade != usuarioAtualizado.Cidade)
                 {
                     mensagem += "Cidade        : " + usuarioAtualizado.Cidade + " ";
                 }
@@ -305,6 +306,7 @@ namespace DorroLix.ViewModels
             }
             catch (HttpRequestException httpEx)
             {
+                UserDialogs.Instance.HideLoading();
                 App.NoConnection();
             }
         });

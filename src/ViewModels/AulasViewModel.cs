@@ -76,6 +76,7 @@ namespace DorroLix.ViewModels
                     }
                     catch (HttpRequestException)
                     {
+                        UserDialogs.Instance.HideLoading();
                         App.NoConnection();
                     }
                 },
@@ -155,18 +156,19 @@ namespace DorroLix.ViewModels
 
         async void LoadInfo()
         {
-            var titulo = User.SocioInfo.Titulo;
-            var clubId = CurrentLoggedClub.Id;
-            controller = new AulasAPI(clubId);
-            controllerSocio = new Socio(clubId);
             try
             {
+                var titulo = User.SocioInfo.Titulo;
+                var clubId = CurrentLoggedClub.Id;
+                controller = new AulasAPI(clubId);
+                controllerSocio = new Socio(clubId);
                 UserDialogs.Instance.ShowLoading("Carregando");
                 ListaDeAfiliados = await controllerSocio.RelatedAsync(titulo);
                 UserDialogs.Instance.HideLoading();
             }
-            catch (HttpRequestException)
+            catch
             {
+                UserDialogs.Instance.HideLoading();
                 App.NoConnection();
             }
         }
@@ -178,8 +180,8 @@ namespace DorroLix.ViewModels
             {
                 //CRIA CREDENCIAIS DE LOGIN NO SERVIDOR DE CORREIO
                 Usuario socio = User.SocioInfo;
-                var fromAddress = new NetworkCredential("sistema@mail.example", "SMTP_PASSWORD_PLACEHOLDER");
-                var smtp = new SmtpClient
+                var fromAddress = App.ContaEmail("sistema@mail.example");
+                using var smtp = new SmtpClient
                 {
                     Host = "smtp.mail.example",
                     Port = 587,
@@ -187,7 +189,7 @@ namespace DorroLix.ViewModels
                     Credentials = fromAddress,
                     EnableSsl = true
                 };
-                MailMessage message = new MailMessage();
+                using MailMessage message = new MailMessage();
 
                 if (!string.IsNullOrEmpty(socio.Email1))
                 {
@@ -226,9 +228,9 @@ namespace DorroLix.ViewModels
 
         /// <summary>For sending mail fields</summary>
         public string FallBackMailToLink => $"mailto:{CurrentLoggedClub.Email}?Subject=" +
-            $"[{CurrentLoggedClub.ClubName}] Clube Exemplo Sócio:" +
-            $" Aula {SelectedAula.Nome} Turma {SelectedAula.Turma}" +
-            $"&Body={Body}";
+            Uri.EscapeDataString($"[{CurrentLoggedClub.ClubName}] Clube Exemplo Sócio:" +
+            $" Aula {SelectedAula.Nome} Turma {SelectedAula.Turma}") +
+            $"&Body={Uri.EscapeDataString(Body ?? "")}";
 
         DateTime _fromMiminumDate;
         /// <summary>For sending mail fields</summary>
@@ -253,8 +255,8 @@ namespace DorroLix.ViewModels
                     UserDialogs.Instance.ShowLoading("Enviando");
 
                     //CRIA CREDENCIAIS DE LOGIN NO SERVIDOR DE CORREIO
-                    var fromAddress = new NetworkCredential("sistema@mail.example", "SMTP_PASSWORD_PLACEHOLDER");
-                    var smtp = new SmtpClient
+                    var fromAddress = App.ContaEmail("sistema@mail.example");
+                    using var smtp = new SmtpClient
                     {
                         Host = "smtp.mail.example",
                         Port = 587,
@@ -262,7 +264,7 @@ namespace DorroLix.ViewModels
                         Credentials = fromAddress,
                         EnableSsl = true
                     };
-                    MailMessage message = new MailMessage();
+                    using MailMessage message = new MailMessage();
                     message.To.Add("ouvidoria@clube.example");
                     message.From = new MailAddress("sistema@mail.example");
                     message.Subject = $"[{CurrentLoggedClub.ClubName}] Sócio: Academia {schedule.Atividade}";
@@ -279,6 +281,7 @@ namespace DorroLix.ViewModels
                 }
                 catch (Exception e)
                 {
+                    UserDialogs.Instance.HideLoading();
                     UserDialogs.Instance.Toast("Favor reiniciar o processo!(02-2) " + e.Message);
                     App.NoConnection();
                 }

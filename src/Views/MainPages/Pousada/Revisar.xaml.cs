@@ -65,9 +65,9 @@ namespace DorroLix.Views.MainPages.Pousada
 
                 try
                 {
-                    NetworkCredential loginInfo = new NetworkCredential("agendamento@mail.example", "<SMTP_PASSWORD>");
-                    SmtpClient smtp = new SmtpClient("smtp.mail.example", 587);
-                    MailMessage msg = new MailMessage();
+                    NetworkCredential loginInfo = App.ContaEmail("agendamento@mail.example");
+                    using SmtpClient smtp = new SmtpClient("smtp.mail.example", 587);
+                    using MailMessage msg = new MailMessage();
                     smtp.UseDefaultCredentials = false;
                     smtp.Credentials = loginInfo;
                     smtp.EnableSsl = true;
@@ -96,12 +96,13 @@ namespace DorroLix.Views.MainPages.Pousada
                         UserDialogs.Instance.Toast(ex.Message);
                     }
                     // If building the message or downloading the receipt throws, the outer catch
-                    // skips this line and the loading dialog stays open.
+                    // hides the loading dialog and shows the error.
                     UserDialogs.Instance.HideLoading();
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    UserDialogs.Instance.HideLoading();
+                    UserDialogs.Instance.Toast(ex.Message);
                 }
 
                 Device.OpenUri(new Uri(url));               
@@ -109,6 +110,7 @@ namespace DorroLix.Views.MainPages.Pousada
             }
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await UserDialogs.Instance.AlertAsync("Favor reiniciar o processo!", "Aviso!", "OK");
                 Application.Current.MainPage = new EscolhaHospedes();
             }
