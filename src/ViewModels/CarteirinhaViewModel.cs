@@ -6,6 +6,7 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Web;
 using Xamarin.Forms;
@@ -49,23 +50,32 @@ namespace DorroLix.ViewModels
         /// <summary>Update QRCode</summary>
         async void UpdateQRCodeImage()
         {
-            UserDialogs.Instance.ShowLoading("Carregando QR");
-            CarteirinhaForQR car = Carteirinha == null ? new CarteirinhaForQR(Carteirinha) : new CarteirinhaForQR(Carteirinha);
-            var data = JsonConvert.SerializeObject(car);
-            var dataForEncode = HttpUtility.UrlEncode("v1\n" +
-                                                      "SGAMobile|carteirinha\n" + 
-                                                      data +
-                                                      "\n\n" + 
-                                                      $"Validade da carteirinha: {this.Validade}");
-            var size = 700;
-            var requestUrl = $"http://api.qrserver.com/v1/create-qr-code/?data={dataForEncode}&size={size}x{size}&margin=15";
-            var httpCli = new HttpClient();
-            var response = await httpCli.GetAsync(requestUrl);
-            var content = response.Content;
-            var reqStream = await content.ReadAsStreamAsync();
-            var stream = reqStream;
-            UserDialogs.Instance.HideLoading();
-            QRCode = ImageSource.FromStream(() => stream);
+            try
+            {
+                UserDialogs.Instance.ShowLoading("Carregando QR");
+                CarteirinhaForQR car = Carteirinha == null ? new CarteirinhaForQR(Carteirinha) : new CarteirinhaForQR(Carteirinha);
+                var data = JsonConvert.SerializeObject(car);
+                var dataForEncode = HttpUtility.UrlEncode("v1\n" +
+                                                          "SGAMobile|carteirinha\n" + 
+                                                          data +
+                                                          "\n\n" + 
+                                                          $"Validade da carteirinha: {this.Validade}");
+                var size = 700;
+                var requestUrl = $"http://api.qrserver.com/v1/create-qr-code/?data={dataForEncode}&size={size}x{size}&margin=15";
+                using var httpCli = new HttpClient();
+                using var response = await httpCli.GetAsync(requestUrl);
+                var content = response.Content;
+                var reqStream = new MemoryStream(await content.ReadAsByteArrayAsync());
+                var stream = reqStream;
+                UserDialogs.Instance.HideLoading();
+                QRCode = ImageSource.FromStream(() => stream);
+            }
+            catch
+            {
+                UserDialogs.Instance.HideLoading();
+                UserDialogs.Instance.Toast("Favor reiniciar o processo!(05)");
+                App.NoConnection();
+            }
         }
 
         /// <summary>User object</summary>
@@ -117,12 +127,12 @@ namespace DorroLix.ViewModels
 
         async void LoadInfo()
         {
-            var titulo = User.SocioInfo.Titulo;
-            var clubId = CurrentLoggedClub.Id;
-            controllerCarteirinha = new CarteirinhaAPI(clubId);
-            controllerSocio = new Socio(clubId);
             try
             {
+                var titulo = User.SocioInfo.Titulo;
+                var clubId = CurrentLoggedClub.Id;
+                controllerCarteirinha = new CarteirinhaAPI(clubId);
+                controllerSocio = new Socio(clubId);
                 UserDialogs.Instance.ShowLoading("Carregando");
                 ListaDeAfiliados = await controllerSocio.RelatedAsync(titulo);
                 SelectedSocio = ListaDeAfiliados[0];
@@ -130,6 +140,7 @@ namespace DorroLix.ViewModels
             }
             catch
             {
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.Toast("Favor reiniciar o processo!(05)");
                 App.NoConnection();
             }

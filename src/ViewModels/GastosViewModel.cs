@@ -51,17 +51,18 @@ namespace DorroLix.ViewModels
 
         async void LoadInfo()
         {
-            var titulo = User.SocioInfo.Titulo;
-            var clubId = CurrentLoggedClub.Id;
-            controller = new MeusGastos(clubId);
             try
             {
+                var titulo = User.SocioInfo.Titulo;
+                var clubId = CurrentLoggedClub.Id;
+                controller = new MeusGastos(clubId);
                 UserDialogs.Instance.ShowLoading("Carregando");
                 Gastos = await controller.ItemsAsync(titulo, currentDate, "gastos");
                 UserDialogs.Instance.HideLoading();
             }
-            catch (HttpRequestException)
+            catch
             {
+                UserDialogs.Instance.HideLoading();
                 App.NoConnection();
             }
         }

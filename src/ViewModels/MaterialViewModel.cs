@@ -141,16 +141,15 @@ namespace DorroLix.ViewModels
             try
             {
                 UserDialogs.Instance.ShowLoading("Carregando");
-                // The loading dialog is only hidden on success; the HttpRequestException path
-                // leaves it to App.NoConnection, and other exceptions escape this async void.
                 Setores = await materialController.SetoresAsync();
                 // Restores the last location once the lists are there (a picker drops a choice
                 // missing from its list); the sector first, whose UpdateLocais picks the location.
                 SetorSelecionado = Setores.Find(x => x.Cod == Storage.LocalMaterial?.setor?.Cod);
                 UserDialogs.Instance.HideLoading();
             }
-            catch(HttpRequestException)
+            catch
             {
+                UserDialogs.Instance.HideLoading();
                 App.NoConnection();
             }
         }
@@ -170,6 +169,7 @@ namespace DorroLix.ViewModels
             }
             catch
             {
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.Toast("Favor reiniciar o processo!(11)");
                 App.NoConnection();
             }
@@ -329,6 +329,7 @@ namespace DorroLix.ViewModels
                         }
                         catch(HttpRequestException)
                         {
+                            UserDialogs.Instance.HideLoading();
                             App.NoConnection();
                         }
 
