@@ -24,10 +24,12 @@ namespace DorroLix.Models
         public async Task<double> GetValorPousadaPorIdadeETipo(int idade, string tipo) =>
             await api.GetValorPousadaPorIdadeETipoAsync(idade, tipo);
 
-        /// <summary>Posts the stored booking as the logged member's; the booking number, 0 when refused or unreachable.</summary>
+        /// <summary>Posts the stored booking as the logged member's; the booking number, 0 when there is none, refused or unreachable.</summary>
         public async Task<int> Gerar()
         {
             var agendamento = Storage.AgendamentoPousada;
+            if (agendamento == null)
+                return 0;
             agendamento.Titulo = Storage.User.SocioInfo.Titulo;
             try
             {

@@ -1,6 +1,7 @@
 using DorroLix.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace DorroLix.Services.API
@@ -42,7 +43,7 @@ namespace DorroLix.Services.API
         {
             var result = await GetObjectFrom<string>(URLBase + "{0}/IsQuartoDisponivel?idquarto={1}" +
                 "&qtdquarto={2}&data={3}&isEntrada={4}&idRemarcacao={5}",
-                clubID, idquarto, qtdquarto, data.ToString("dd/MM/yyyy"), isEntrada, idRemarcacao);
+                clubID, idquarto, qtdquarto, data.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), isEntrada, idRemarcacao);
             // Any response containing "true" in any case counts as available; a null result throws
             // here.
             return result.ToUpper().Contains("TRUE");
@@ -50,11 +51,10 @@ namespace DorroLix.Services.API
 
         public async Task<bool> SocioPodeAlugar(int idade, DateTime data, bool entrada, int limite, string titulo, string idRemarcacao)
         {
-            // Unlike IsQuartoDisponivelAsync, the date is formatted by its default ToString, so
-            // the text depends on the device culture.
+            // As in IsQuartoDisponivelAsync, the date goes out as day/month/year text.
             var result = await
                  GetObjectFrom<string>(URLBase + "{0}/SocioPodeAlugar?data={1}&entrada={2}&limite={3}&titulo={4}&idRemarcacao={5}",
-                 clubID, data, entrada, limite, titulo, idRemarcacao);
+                 clubID, data.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), entrada, limite, titulo, idRemarcacao);
 
             // The idade argument is never sent; only the listed query values reach the server.
             return result.ToUpper().Contains("TRUE");
