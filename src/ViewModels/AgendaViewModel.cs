@@ -113,7 +113,7 @@ namespace DorroLix.ViewModels
 
                 Agenda = imagem;
                 UserDialogs.Instance.HideLoading();
-                return true;
+                return imagem != "";
             }
             catch(Exception ex)
             {

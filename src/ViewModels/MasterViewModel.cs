@@ -146,11 +146,10 @@ namespace DorroLix.ViewModels
                 var cpf = Storage.User.SocioInfo.Cpf;
                 Material controller = new Material(Storage.CurrentLoggedClub.Id);
                 var data = await controller.VerificaFuncionario(cpf);
-                // One retry after a null answer; Thread.Sleep blocks the calling thread for the
-                // full three seconds rather than yielding.
+                // One retry after a null answer, three seconds later.
                 if(data == null)
                 {
-                    Thread.Sleep(3000);
+                    await Task.Delay(3000);
                     data = await controller.VerificaFuncionario(cpf);
                 }
                 // A non-empty answer means the CPF belongs to an employee, who also sees category

@@ -49,7 +49,8 @@ namespace DorroLix.Views.LoginPages
                 {
                     try
                     {
-                        Microsoft.ProjectOxford.Face.Contract.Face[] faces = await service.DetectAsync(file.GetStream());
+                        using var foto = file.GetStream();
+                        Microsoft.ProjectOxford.Face.Contract.Face[] faces = await service.DetectAsync(foto);
                         var face = faces[0];
 
                         // Image Identification
