@@ -62,6 +62,9 @@ namespace DorroLix.Tests
             Assert.Contains("As senhas são diferentes!", Tap("Alterar senha"));
             Type("Confirme", "abc");
             Assert.Contains("pelo menos 4", Tap("Alterar senha"));
+            Type("Nova senha", "wxyz");
+            Type("Confirme", "wxyz");
+            Offline(() => Tap("Alterar senha"));
             Assert.Contains("=== Início ===", Login("2002", "abcd"));
         }
 

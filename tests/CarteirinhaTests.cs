@@ -20,6 +20,8 @@ namespace DorroLix.Tests
             Cartao("1001", "João da Silva");
             Do("pick 1 Ana da Silva");
             Cartao("1001-1", "Ana da Silva");
+            Tap("Fechar");
+            Offline(() => Open("Sócio", "Carteirinha"));
         }
 
         static void Cartao(string t, string nome)

@@ -43,6 +43,17 @@ namespace DorroLix.Tests
             return console + Screen;
         }
 
+        /// <summary>Runs the steps with the club API unreachable, as with no network; the overlay must not stay up.</summary>
+        public static void Offline(Func<string> steps)
+        {
+            var api = DorroLix.App.URLBaseGeral;
+            global::Phone.Host.Start("http://127.0.0.1:9/api/");
+            try { Screen = steps(); }
+            finally { global::Phone.Host.Start(api); }
+            Assert.Contains("Sem conexão", Screen);
+            Assert.DoesNotContain("a tela está bloqueada", Screen);
+        }
+
         public static string M(int months, string format = "MMyyyy") => DateTime.Now.AddMonths(months).ToString(format, new CultureInfo("pt-BR"));
 
         /// <summary>The number of the first thing on screen whose line contains the text.</summary>

@@ -18,6 +18,8 @@ namespace DorroLix.Tests
             Assert.DoesNotContain($"05/{M(0, "MM/yyyy")}", before);
             foreach (var other in new[] { "R$ 250,00", "Estacionamento", "Natação", "R$ 300,00", "Sauna" })
                 Assert.DoesNotContain(other, now + before);
+            Login("2002", "abcd");
+            Offline(() => Open("Financeiro", "Meus gastos"));
         }
     }
 }

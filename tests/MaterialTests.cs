@@ -52,6 +52,8 @@ namespace DorroLix.Tests
             Assert.DoesNotContain("Entrada", Screen);
             Assert.Contains("escolha Local: Quadra de tênis", Screen);
             Assert.Contains("Não existem materiais para gerar", Tap("Gerar"));
+            Login("1001", "1234");
+            Offline(() => Open("Funcionários", "Mapa de carga"));
         }
     }
 }

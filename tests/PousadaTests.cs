@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -79,6 +80,20 @@ namespace DorroLix.Tests
             a.Content.DecodeTo(got);
             Assert.Equal(pdf, got.ToArray());
             Assert.Equal("false", Livre(2, d));
+            Assert.Contains("Favor reiniciar o processo!", Tap("Confirmar"));
+            Assert.DoesNotContain("a tela está bloqueada", Screen);
+        }
+
+        [Fact] // a phone set to another culture sends the dates as the server reads them
+        public void TheDatesReachTheServerWhateverThePhonesCulture()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Hospedes("3003", "senha3", "Carlos Pereira");
+                Assert.Contains("=== Revisar e Confirmar ===", Datas("Quarto Triplo", DateTime.Today.AddDays(40), 2));
+            }
+            finally { CultureInfo.CurrentCulture = new CultureInfo("pt-BR"); }
         }
     }
 }
