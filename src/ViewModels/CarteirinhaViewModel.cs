@@ -53,7 +53,7 @@ namespace DorroLix.ViewModels
             try
             {
                 UserDialogs.Instance.ShowLoading("Carregando QR");
-                CarteirinhaForQR car = Carteirinha == null ? new CarteirinhaForQR(Carteirinha) : new CarteirinhaForQR(Carteirinha);
+                CarteirinhaForQR car = new CarteirinhaForQR(Carteirinha);
                 var data = JsonConvert.SerializeObject(car);
                 var dataForEncode = HttpUtility.UrlEncode("v1\n" +
                                                           "SGAMobile|carteirinha\n" + 
@@ -64,9 +64,7 @@ namespace DorroLix.ViewModels
                 var requestUrl = $"http://api.qrserver.com/v1/create-qr-code/?data={dataForEncode}&size={size}x{size}&margin=15";
                 using var httpCli = new HttpClient();
                 using var response = await httpCli.GetAsync(requestUrl);
-                var content = response.Content;
-                var reqStream = new MemoryStream(await content.ReadAsByteArrayAsync());
-                var stream = reqStream;
+                var stream = new MemoryStream(await response.Content.ReadAsByteArrayAsync());
                 UserDialogs.Instance.HideLoading();
                 QRCode = ImageSource.FromStream(() => stream);
             }
