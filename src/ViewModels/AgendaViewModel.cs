@@ -80,14 +80,11 @@ namespace DorroLix.ViewModels
             try
             {
                 UserDialogs.Instance.ShowLoading("Carregando");
-                var clubId = Storage.CurrentLoggedClub.Id;
                 var access = new ClubAccess();
                 string imagem = "";
                 try
                 {
-                    var s = await access.GetAgendaImagem(currentDate.Month.ToString().PadLeft(2, '0'), currentDate.Year.ToString());
-
-                    imagem = s;
+                    imagem = await access.GetAgendaImagem(currentDate.Month.ToString().PadLeft(2, '0'), currentDate.Year.ToString());
                     UserDialogs.Instance.HideLoading();
                 }
                 catch

@@ -88,14 +88,13 @@ namespace DorroLix.ViewModels
             try
             {
                 UserDialogs.Instance.ShowLoading("Carregando");
-                var id = Services.Storage.CurrentLoggedClub.Id;
-                ClubAccess expertController = new ClubAccess();
+                ClubAccess access = new ClubAccess();
                 string imagem = "";
 
                 try
                 {
                     // On a failed fetch imagem stays empty, and the code below carries on with it.
-                    imagem = await expertController.GetImagem("BARRAimgBARRAPremainPONTOjpg");
+                    imagem = await access.GetImagem("BARRAimgBARRAPremainPONTOjpg");
                     UserDialogs.Instance.HideLoading();
                 }
                 catch
