@@ -47,7 +47,7 @@ namespace DorroLix.Services.API
         /// </summary>
         internal async Task SetNotificationsByTitulo(string titulo, int id)
         {
-            var response = await GetJsonObjectFrom(setNotify, clubID, titulo, id);
+            await GetJsonObjectFrom(setNotify, clubID, titulo, id);
         }
     }
 }

@@ -39,14 +39,12 @@ namespace DorroLix.Services.API
 
         public async Task<BasicAPIResponse> UpdateSocioInfo(Usuario user)
         {
-            var result = await PostObjectTo<BasicAPIResponse, Usuario>(UpdateSocio, user, ClubID);
-            return result;
+            return await PostObjectTo<BasicAPIResponse, Usuario>(UpdateSocio, user, ClubID);
         }
 
         public async Task<BasicAPIResponse> UpdateSenha(Usuario user)
         {
-            var result = await PostObjectTo<BasicAPIResponse, Usuario>(UpdateSenhaURL, user, ClubID);
-            return result;
+            return await PostObjectTo<BasicAPIResponse, Usuario>(UpdateSenhaURL, user, ClubID);
         }
 
         internal async Task<string> ResponsavelFinanceiroAsync(string cod_familiar)
