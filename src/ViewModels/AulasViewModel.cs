@@ -180,13 +180,13 @@ namespace DorroLix.ViewModels
             {
                 //CRIA CREDENCIAIS DE LOGIN NO SERVIDOR DE CORREIO
                 Usuario socio = User.SocioInfo;
-                var fromAddress = App.ContaEmail("sistema@mail.example");
+                var loginInfo = App.ContaEmail("sistema@mail.example");
                 using var smtp = new SmtpClient
                 {
                     Host = "smtp.mail.example",
                     Port = 587,
                     UseDefaultCredentials = false,
-                    Credentials = fromAddress,
+                    Credentials = loginInfo,
                     EnableSsl = true
                 };
                 using MailMessage message = new MailMessage();
@@ -255,13 +255,13 @@ namespace DorroLix.ViewModels
                     UserDialogs.Instance.ShowLoading("Enviando");
 
                     //CRIA CREDENCIAIS DE LOGIN NO SERVIDOR DE CORREIO
-                    var fromAddress = App.ContaEmail("sistema@mail.example");
+                    var loginInfo = App.ContaEmail("sistema@mail.example");
                     using var smtp = new SmtpClient
                     {
                         Host = "smtp.mail.example",
                         Port = 587,
                         UseDefaultCredentials = false,
-                        Credentials = fromAddress,
+                        Credentials = loginInfo,
                         EnableSsl = true
                     };
                     using MailMessage message = new MailMessage();

@@ -56,13 +56,13 @@ namespace DorroLix.ViewModels
                     return;
                 }
 
-                var fromAddress = App.ContaEmail("sistema@mail.example");
+                var loginInfo = App.ContaEmail("sistema@mail.example");
                 using var smtp = new SmtpClient
                 {
                     Host = "smtp.mail.example",
                     Port = 587,
                     UseDefaultCredentials = false,
-                    Credentials = fromAddress,
+                    Credentials = loginInfo,
                     EnableSsl = true
                 };
                 using MailMessage message = new MailMessage();
