@@ -36,9 +36,9 @@ namespace DorroLix.Views.MainPages.Pousada
         /// </summary>
         private void LsvQuartos_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Models.AgendamentoPousada atemp = AgendamentoPousada;
-            atemp.Quarto1 = (Models.QuartoPousada)lsvQuartos.SelectedItem;
-            AgendamentoPousada = atemp;
+            Models.AgendamentoPousada agendamento = AgendamentoPousada;
+            agendamento.Quarto1 = (Models.QuartoPousada)lsvQuartos.SelectedItem;
+            AgendamentoPousada = agendamento;
             Atualizar();
         }
 
@@ -71,25 +71,25 @@ namespace DorroLix.Views.MainPages.Pousada
         private async void LsvQuartos2_ItemTapped(object sender, ItemTappedEventArgs e)
         {
 
-            var temp = AgendamentoPousada;
+            var agendamento = AgendamentoPousada;
 
 
             // Tapping the room already held as Quarto 2 asks to remove it; tapping any other room
             // replaces it.
-            if (AgendamentoPousada.Quarto2 != null && AgendamentoPousada.Quarto2.Equals(((Models.QuartoPousada)lsvQuartos2.SelectedItem)))
+            if (AgendamentoPousada.Quarto2 != null && AgendamentoPousada.Quarto2.Equals(lsvQuartos2.SelectedItem))
             {
                 if (await UserDialogs.Instance.ConfirmAsync("Tem certeza que deseja remover o quarto 2?", "Confirmação", "Sim", "Cancelar"))
                 {
-                    // On "Cancelar" temp is unchanged, so it is written back as it was.
-                    temp.Quarto2 = null;
+                    // On "Cancelar" agendamento is unchanged, so it is written back as it was.
+                    agendamento.Quarto2 = null;
                 }
             }
             else
             {
-                temp.Quarto2 = (Models.QuartoPousada)lsvQuartos2.SelectedItem;
+                agendamento.Quarto2 = (Models.QuartoPousada)lsvQuartos2.SelectedItem;
             }
 
-            AgendamentoPousada = temp;
+            AgendamentoPousada = agendamento;
 
             Atualizar();
         }
