@@ -151,8 +151,9 @@ namespace DorroLix.ViewModels
                     await Task.Delay(3000);
                     data = await controller.VerificaFuncionario(cpf);
                 }
-                // A non-empty answer means the CPF belongs to an employee, who also sees category
-                // 6; if the retry also returns null this call throws and lands in the catch.
+                // A non-empty answer means the CPF belongs to an employee, who also sees the
+                // Funcionarios category; if the retry also returns null this call throws and lands in
+                // the catch.
                 if(!data.Equals(""))
                 {
                     DataFactory.DataItems
@@ -178,7 +179,7 @@ namespace DorroLix.ViewModels
                     })
                     .GroupBy(sc => new { sc.Category.CategoryId })
                     .Select(g => g.First()).ToList()
-                    .Where(x => !x.Category.CategoryId.Equals(6))
+                    .Where(x => !x.Category.CategoryId.Equals(DataFactory.Funcionarios.CategoryId))
                     .ToList()
                     .ForEach(sc =>
                     {

@@ -21,7 +21,7 @@ namespace DorroLix.ViewModels.Data
         static readonly Category Financeiro = new Category { CategoryId = 3, CategoryTitle = "Financeiro" };
         static readonly Category Clube = new Category { CategoryId = 4, CategoryTitle = "Clube" };
         static readonly Category Pousada = new Category { CategoryId = 5, CategoryTitle = "Pousada" };
-        static readonly Category Funcionarios = new Category { CategoryId = 6, CategoryTitle = "Funcionários" };
+        public static readonly Category Funcionarios = new Category { CategoryId = 6, CategoryTitle = "Funcionários" };
 
         public static List<NavigationMenuItem> DataItems { get; } = new List<NavigationMenuItem>
         {
