@@ -251,9 +251,9 @@ namespace DorroLix.ViewModels
                 {
                     Client.Send(mail);
                 }
-                catch (System.Exception ex1)
+                catch (System.Exception ex)
                 {
-                    UserDialogs.Instance.Toast(ex1.Message);
+                    UserDialogs.Instance.Toast(ex.Message);
                 }
 
                 UserDialogs.Instance.HideLoading();
